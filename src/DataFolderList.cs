@@ -93,10 +93,10 @@ namespace Sage.ApplicationServices.UI
 		/// <returns>true if the item could be added, false otherwise</returns>
 		public bool AddItem(string newPath) {
 			PotentialFullFolderPath fullPath = new PotentialFullFolderPath(newPath);
-			// Only UnknownPath is rejected outright; every other validation result falls through
+			// Only InvalidPath is rejected outright; every other validation result falls through
 			// to the existence check.
 			switch(fullPath.IsValidPath()) {
-				case PathValidationResults.UnknownPath:
+				case PathStatus.InvalidPath:
 					// No longer supported!
 					throw new Exception("No longer supported");
 			}

@@ -128,7 +128,7 @@ namespace Sage.ApplicationServices.UI
 		/// <param name="delPath">Incoming path</param>
 		public void RemoveFolderPath(string delPath) 
 		{
-			if (_paths.Contains(new RelativeFolderPath(delPath)))
+			if (List.Contains(new RelativeFolderPath(delPath)))
 			{
 				RemoveItem(_paths.IndexOf(new RelativeFolderPath(delPath)));
 			}
@@ -507,14 +507,14 @@ namespace Sage.ApplicationServices.UI
 		private void UpdateDataFolderCache( bool clear )
 		{
 			WorkingSet ws = new WorkingSet();
-			if ( ws.Contains( tsDataFolderDialogs.DataFolderCache, WorkingSetScope.Local) ) 
+			if ( ws.Contains( tsDataFolderDialogs.DataFolderCache, WorkingSetScope.Process) ) 
 			{
-				ws.RemoveValue( tsDataFolderDialogs.DataFolderCache, WorkingSetScope.Local );
+				ws.RemoveValue( tsDataFolderDialogs.DataFolderCache, WorkingSetScope.Process );
 			}
 			if ( !clear ) 
 			{
 				// A copy is stored, so later changes to _folders do not alter the cached table.
-				ws.AddValue( tsDataFolderDialogs.DataFolderCache, _folders.Copy(), WorkingSetScope.Local );
+				ws.AddValue( tsDataFolderDialogs.DataFolderCache, _folders.Copy(), WorkingSetScope.Process );
 			}
 		}
 

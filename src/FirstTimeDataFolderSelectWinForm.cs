@@ -206,7 +206,7 @@ namespace Sage.ApplicationServices.UI
 			
 			// This dialog closes only when the folder list dialog returns OK. Otherwise it stays
 			// open so the other tool can be tried.
-			if( specFolders.ShowDialog(this.Handle) == DialogResult.OK)
+			if( specFolders.ShowDialog(this.Handle) == (int)DialogResult.OK)
 			{
 				this.DialogResult  = DialogResult.OK;
 				this.Close();

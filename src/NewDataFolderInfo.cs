@@ -542,9 +542,9 @@ namespace Sage.ApplicationServices.UI
                     invalidCharIndex = path.IndexOfAny(Path.GetInvalidPathChars());
                 }
 
-                // If DefaultBasePath is null, Path.Combine returns just the name, which
-                // IsValidPath then reports as a relative path.
-                this.FolderPath = Path.Combine(this.DefaultBasePath, path);
+                // If DefaultBasePath is null, the path is just the name, which IsValidPath then
+                // reports as a relative path.
+                this.FolderPath = Path.Combine(this.DefaultBasePath ?? string.Empty, path);
             }
         }
         

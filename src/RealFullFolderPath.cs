@@ -104,7 +104,7 @@ namespace Sage.ApplicationServices.UI
 
         private FolderType GetCachedFolderType()
         {
-            FolderType ft = FolderType.Error;
+            FolderType ft = FolderType.Unknown;
             Sage.AOF.WorkingSet oWorkingSet = new Sage.AOF.WorkingSet();
             if (oWorkingSet.Contains(tsDataFolderDialogs.DataFolderCache, Sage.AOF.WorkingSetScope.Process))
             {
@@ -116,8 +116,8 @@ namespace Sage.ApplicationServices.UI
                     ft = (FolderType)row.DataFolderType;
                 }
             }
-            // Only Unknown triggers the disk read. The Error default on a cache miss is returned
-            // as it is.
+            // A cache miss, or a row that does not know the type, leaves Unknown, which triggers
+            // the disk read.
             if (ft == FolderType.Unknown)
             {
                 LoadAllInformationFromDisk();

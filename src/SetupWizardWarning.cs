@@ -13,7 +13,7 @@ namespace Sage.ApplicationServices.UI
     [ProgId("EVNONOR.AS.SetupWizardWarning")]
     [ComVisible(true)]
     [ClassInterface(ClassInterfaceType.None)]
-	public class SetupWizardWarning : tsDialogInterfaces.ITSModalDialog
+	public class SetupWizardWarning : ITSModalDialog
     {
         private string _text;
 

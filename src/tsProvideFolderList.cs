@@ -791,7 +791,7 @@ namespace Sage.ApplicationServices.UI
                 CreateNewDataFolder cndf = new CreateNewDataFolder();
 
                 cndf.Path = path;
-                cndf.CompanyName = Path.GetFileName(path);
+                cndf.CompanyName = Path.GetFileName(path.TrimEnd('\\'));
 
                 // Any positive result counts as created. The path is taken back even on cancel,
                 // but the caller only keeps it when true is returned.

@@ -8,7 +8,7 @@ namespace Sage.ApplicationServices.UI
 	/// A modal dialog that COM callers show with or without an owner window.
 	/// </summary>
 	[ComVisible(true)]
-	[Guid("7B1F2C4E-3D5A-4E6B-9C7D-1A2B3C4D5E01")]
+	[Guid("3BD04E4C-251A-4BC4-A347-82BA6AAA4DC9")]
 	public interface ITSModalDialog
 	{
 		int Show();
@@ -20,7 +20,7 @@ namespace Sage.ApplicationServices.UI
 	/// The information of one data folder.
 	/// </summary>
 	[ComVisible(true)]
-	[Guid("7B1F2C4E-3D5A-4E6B-9C7D-1A2B3C4D5E02")]
+	[Guid("0E70ABAF-DF7C-4E21-AB67-F865A04A1848")]
 	public interface IDataFolderInfo
 	{
 		string CompanyName { get; }
@@ -30,7 +30,7 @@ namespace Sage.ApplicationServices.UI
 	}
 
 	[ComVisible(true)]
-	[Guid("7B1F2C4E-3D5A-4E6B-9C7D-1A2B3C4D5E03")]
+	[Guid("860CA035-1D42-4B11-9210-415CCFAA1B35")]
 	public interface IDataFolderList
 	{
 		void DeleteAll();
@@ -45,14 +45,14 @@ namespace Sage.ApplicationServices.UI
 	}
 
 	[ComVisible(true)]
-	[Guid("7B1F2C4E-3D5A-4E6B-9C7D-1A2B3C4D5E04")]
+	[Guid("267E0D17-53B2-4778-A9D8-AD2B7A9DFD8F")]
 	public interface IProvideFolderList
 	{
 		void PrefillList(IDataFolderList dfList);
 	}
 
 	[ComVisible(true)]
-	[Guid("7B1F2C4E-3D5A-4E6B-9C7D-1A2B3C4D5E05")]
+	[Guid("D719A09F-1794-4FB7-8896-215D4A8FA3D8")]
 	public interface IPublishCompanyInformation
 	{
 		void PublishCompany(string companyName, string dataFolderPath, string username, string password);

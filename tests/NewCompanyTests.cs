@@ -49,6 +49,37 @@ namespace Tests
 		}
 
 		[Fact]
+		public void CurrentSetupIsOfferedAndCopiedFromTheLastDataFolder()
+		{
+			RegisterDeveloperId();
+			string current = Sage.Configuration.Paths.AccountingPaths.DataFolder;
+			Directory.CreateDirectory(current);
+			File.WriteAllText(Path.Combine(current, "ts.ctl"), "CompanyName=Current\nAcctMethod=1\n");
+			string target = Path.Combine(Root, "epsilon");
+			CreateNewDataFolder company = new CreateNewDataFolder();
+			company.Path = target;
+			company.CompanyName = "Epsilon";
+			bool offered = false;
+			try
+			{
+				using (new DialogScript(
+					Press("OK", "CreateNewDataFolderWinForm", form => offered = Named<CheckBox>(form, "_copyCurrentCheckBox").Checked),
+					Press("Yes", "UNC (network) path")))
+				{
+					Assert.Equal(1, company.Show());
+				}
+			}
+			finally
+			{
+				Directory.Delete(current, true);
+			}
+
+			Assert.True(offered);
+			Assert.Contains("AcctMethod=1", ControlFile(target));
+			Assert.Contains("CompanyName=Epsilon", ControlFile(target));
+		}
+
+		[Fact]
 		public void OKRefusesAnExistingCompanyAnExistingDataFolderAndAProtectedPath()
 		{
 			string existing = CompanyFolder("co1", "Acme");

@@ -30,7 +30,7 @@ namespace Tests
 					Type(form, "_cityTextBox", "Springfield");
 					Type(form, "_dataFolderDescription", "Books");
 				}),
-				Press("Yes", "UNC (network) path"),
+				Press("Yes", "so that the program can run"),
 				Press("OK", "setup wizard")))
 			{
 				result = company.Show();

@@ -38,7 +38,7 @@ namespace Sage.Business.CRE
 		{
 			IdenticalToExisting,
 			CompanyIdDoesNotMatchPath,
-			PathNotRegistered
+			RegisteredToCompany
 		}
 
 		private readonly DataTable _table;
@@ -128,15 +128,20 @@ namespace Sage.Business.CRE
 			return FindRow(dataFolderPath) != null;
 		}
 
+		/// <summary>
+		/// IdenticalToExisting for a path not registered yet, which would join a company already
+		/// known as a further folder; RegisteredToCompany for a path already registered under the
+		/// company; CompanyIdDoesNotMatchPath for a path registered under another company.
+		/// </summary>
 		public DataFolderPathStatus DataFolderPathPartOfCompany(string dataFolderPath, string companyName)
 		{
 			DataRow row = FindRow(dataFolderPath);
 			if (row == null)
 			{
-				return DataFolderPathStatus.PathNotRegistered;
+				return DataFolderPathStatus.IdenticalToExisting;
 			}
 			return string.Equals((string)row["CompanyName"], companyName, StringComparison.OrdinalIgnoreCase)
-				? DataFolderPathStatus.IdenticalToExisting : DataFolderPathStatus.CompanyIdDoesNotMatchPath;
+				? DataFolderPathStatus.RegisteredToCompany : DataFolderPathStatus.CompanyIdDoesNotMatchPath;
 		}
 
 		/// <summary>

@@ -21,7 +21,7 @@ namespace Tests
 			int result;
 			using (new DialogScript(
 				Press("OK", "ProvideFolderListWinForm", form => Type(form, "pathTextBox", folder)),
-				Press("Yes", "UNC (network) path")))
+				Press("Yes", "so that the program can run")))
 			{
 				result = dialog.Show();
 			}
@@ -46,21 +46,42 @@ namespace Tests
 			dialog.PrefillList(prefill);
 
 			int result;
-			using (DialogScript script = new DialogScript(
+			using (new DialogScript(
 				Press("OK", "ProvideFolderListWinForm", form =>
 				{
 					ListBox folders = Named<ListBox>(form, "dataFolderListBox");
 					folders.SelectedIndex = 0;
 					folders.ContextMenu.MenuItems[0].PerformClick();
-				}),
-				Press("OK", "DataFolderResolverForm")))
+				})))
 			{
 				result = dialog.Show();
-				Assert.Contains(kept, script.Shown[1]);
 			}
 
 			Assert.Equal(1, result);
 			Assert.Equal(new[] { kept }, RegisteredPaths());
+		}
+
+		[Fact]
+		public void NewFolderOfARegisteredCompanyGetsItsDescriptionFromTheResolver()
+		{
+			string registered = CompanyFolder("co1", "Acme") + @"\";
+			string added = CompanyFolder("co2", "Acme");
+			DataFolderList list = new DataFolderList();
+			list.Load();
+			list.AddItem(registered);
+			list.Save();
+
+			using (DialogScript script = new DialogScript(
+				Press("OK", "ProvideFolderListWinForm", form => Type(form, "pathTextBox", added)),
+				Press("Yes", "UNC (network) path"),
+				Press("OK", "DataFolderResolverForm", form => Type(form, "_descriptionTextBox", "Second office"))))
+			{
+				Assert.Equal(1, new ProvideFolderList().Show());
+				Assert.Contains(added, script.Shown[2]);
+			}
+
+			Assert.Equal(new[] { registered, added + @"\" }, RegisteredPaths());
+			Assert.Contains("DataFolderDescription=Second office", ControlFile(added));
 		}
 
 		[Fact]
@@ -189,11 +210,10 @@ namespace Tests
 			DataFolderList list = new DataFolderList();
 			list.Load();
 			list.AddItem(original);
-			list.AddItem(copy);
 			list.Save();
 
 			Assert.False(CheckCopy(original, copy, "Don't Replace"));
-			Assert.Equal(2, RegisteredPaths().Length);
+			Assert.Equal(new[] { original }, RegisteredPaths());
 			Assert.True(CheckCopy(original, copy, "Replace"));
 			Assert.Equal(new[] { copy }, RegisteredPaths());
 		}
@@ -210,6 +230,10 @@ namespace Tests
 			{
 				result = persistence.CheckAndTrackDataFolder(new RealFullFolderPath(copy), checkedPaths);
 				Assert.Contains("Data folder " + copy + " is a copy of data folder " + original, script.Shown[0]);
+			}
+			if (result)
+			{
+				persistence.AddFolderPath(copy);
 			}
 			persistence.Save();
 			return result;

@@ -81,6 +81,7 @@ namespace Tests
 		private readonly Queue<Func<Form, bool>> _steps;
 		private readonly Timer _timer = new Timer { Interval = 100 };
 		private int _idleTicks;
+		private bool _cancelled;
 		public readonly List<string> Shown = new List<string>();
 
 		public DialogScript(params Func<Form, bool>[] steps)
@@ -107,6 +108,7 @@ namespace Tests
 			else if (++_idleTicks > 100)
 			{
 				_timer.Stop();
+				_cancelled = true;
 				forms.ForEach(form => form.DialogResult = DialogResult.Cancel);
 			}
 		}
@@ -175,7 +177,7 @@ namespace Tests
 		public void Dispose()
 		{
 			_timer.Dispose();
-			Assert.True(_steps.Count == 0, "Dialogs not reached; shown: " + string.Join(" / ", Shown));
+			Assert.True(_steps.Count == 0 && !_cancelled, "Dialogs not reached or left unanswered; shown: " + string.Join(" / ", Shown));
 		}
 	}
 }

@@ -57,14 +57,16 @@ namespace Sage.ApplicationServices.UI
 		/// </summary>
 		public IList List {
 			get {
-				// Every read merges all loaded rows back into _paths, so a path removed with
-				// RemoveItem comes back if its row is still in _folders.
+				// Every read merges the loaded rows back into _paths, except the paths removed with
+				// RemoveItem.
 				if (_folders != null) {
 					// Forces the update of folders that are currently
 					// missing for from the company list.
 					foreach (DataRow row in _folders.Rows) {
 						CompanyAndFolderClass companyAndFolderRow = new CompanyAndFolderClass(row);
-						AddFolderPath(companyAndFolderRow.DataFolderPath);
+						if (!_explicitHideRequested.Contains(new RelativeFolderPath(companyAndFolderRow.DataFolderPath))) {
+							AddFolderPath(companyAndFolderRow.DataFolderPath);
+						}
 					}
 				}
 				return _paths;
@@ -109,6 +111,8 @@ namespace Sage.ApplicationServices.UI
 		{
 			RelativeFolderPath newRelPath;
 
+			// Adding a path again takes back an earlier RemoveItem, so Save keeps it in the store.
+			_explicitHideRequested.Remove(new RelativeFolderPath(newPath));
 			// Check to see that the file doesn't already exist -- there
 			// is no reason to add the same file paths more than once.
 			if (!_paths.Contains(new RelativeFolderPath(newPath))) 
@@ -159,6 +163,7 @@ namespace Sage.ApplicationServices.UI
 			// removed last, so a path in the removal list is never added again in the same save.
 			AddNew();
 			RemoveMissing();
+			_explicitHideRequested.Clear();
 			foreach (string dataFolderPath in _fullRemovalList) 
 			{
 				_managementService.RemoveDataFolderPath(dataFolderPath);
@@ -525,6 +530,11 @@ namespace Sage.ApplicationServices.UI
 				try 
 				{
 					_managementService.RemoveDataFolderPath( longMissing.ToString() );
+					// The loaded row goes too, so the path is neither listed nor taken as stored.
+					foreach ( DataRow row in _folders.Select( string.Format( CultureInfo.CurrentCulture, tsDataFolderDialogs.WhereDataFolderEquals, longMissing.ToString().Replace( "'", "''" ) ) ) )
+					{
+						_folders.Rows.Remove( row );
+					}
 				}
                 catch(Exception e) 
                 {

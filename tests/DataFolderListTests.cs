@@ -55,6 +55,8 @@ namespace Tests
 			Assert.Throws<ArgumentOutOfRangeException>(() => loaded.DeleteItem(2));
 			Assert.Throws<ArgumentOutOfRangeException>(() => loaded.DeleteItem(-1));
 			loaded.DeleteItem(0);
+			loaded.DeleteItem(0);
+			Assert.True(loaded.AddItem(second));
 			loaded.Save();
 
 			DataFolderList again = new DataFolderList();
@@ -106,6 +108,19 @@ namespace Tests
 			Assert.True(manager.AddDataFolder(folder));
 			manager.RemoveDataFolder(folder);
 			Assert.False(new PervasiveDataFolderManager(false).DataFolderExists(folder));
+			Assert.False(manager.AddDataFolder(folder));
+			Assert.True(new PervasiveDataFolderManager().DataFolderExists(folder));
+		}
+
+		[Fact]
+		public void RemovedPathStaysOutOfTheStoresList()
+		{
+			string folder = CompanyFolder("co1", "Acme");
+			new PervasiveDataFolderManager().AddDataFolder(folder);
+			DataFolderListDatabase store = new DataFolderListDatabase();
+			store.Load();
+			store.RemoveFolderPath(folder);
+			Assert.Empty(store.List);
 		}
 
 		[Fact]

@@ -131,9 +131,9 @@ namespace Sage.ApplicationServices.UI
 		{
 			if (_folderPaths != null)
 			{
+				// The same list is emptied, so a List view taken earlier shows what is loaded next.
+				// The dirty flag is left as it is.
 				_folderPaths.Clear();
-				// PathList builds a fresh empty list on next use. The dirty flag is left as it is.
-				_folderPaths = null;
 			}
 		}
 
@@ -264,11 +264,10 @@ namespace Sage.ApplicationServices.UI
 		/// </summary>
 		public void Save()
 		{
-			// If there are items in the list
-			if( _listDirty && this.PathList.Count > 0)
+			// If the list changed
+			if( _listDirty )
 			{
-				// Nothing is written unless the list changed and holds at least one path. An empty
-				// list leaves both files as they were.
+				// Nothing is written unless the list changed. An empty list empties both files.
 				StreamWriter sw = null;
 				StreamWriter swServer = null;
 				try

@@ -124,6 +124,19 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TextListIsRewrittenWhenItsLastPathIsRemoved()
+		{
+			string file = Path.Combine(Path.Combine(Sage.Configuration.Paths.AccountingPaths.WorkstationSystemFolder, "Misc"), "tswk.dir");
+			Directory.CreateDirectory(Path.GetDirectoryName(file));
+			File.WriteAllText(file, Root + Environment.NewLine);
+			DataFolderListPersistence list = new DataFolderListPersistence();
+			list.Load();
+			list.RemoveFolderPath(Root);
+			list.Save();
+			Assert.Equal(string.Empty, File.ReadAllText(file));
+		}
+
+		[Fact]
 		public void PublishedCompanyIsListed()
 		{
 			string folder = CompanyFolder("co1", "Beta");

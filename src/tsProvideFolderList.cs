@@ -441,8 +441,8 @@ namespace Sage.ApplicationServices.UI
             }
 
             // The list holds PotentialFullFolderPath objects, so a match is tried both against the
-            // object and against its path string.
-            if (m_DataFolderList.IndexOf(path) >= 0 || m_DataFolderList.IndexOf(path.FullPath) >= 0)
+            // object and against its path string. A folder deleted from the list box may be added again.
+            if ((m_DataFolderList.IndexOf(path) >= 0 || m_DataFolderList.IndexOf(path.FullPath) >= 0) && !m_PathsToDelete.Contains(path))
             {
                 errorText = "Folder is already in the list.";
             }
@@ -538,7 +538,16 @@ namespace Sage.ApplicationServices.UI
             if (IsValidPath(folderPath, silent))
             {
                 m_LastPath = path;
-                m_DataFolderList.Add(folderPath);
+                // A folder deleted earlier is only taken off the delete list; its object is still
+                // in m_DataFolderList.
+                if (m_PathsToDelete.Contains(folderPath))
+                {
+                    m_PathsToDelete.Remove(folderPath);
+                }
+                else
+                {
+                    m_DataFolderList.Add(folderPath);
+                }
                 // The list box shows FullPath, which may differ from the typed text after UNC
                 // mapping or after the creation dialog.
                 int index = dataFolderListBox.Items.Add(folderPath.FullPath);

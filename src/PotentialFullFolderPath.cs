@@ -81,14 +81,20 @@ namespace Sage.ApplicationServices.UI
                     // delete together show full access.
                     string fileName = Path.Combine(path, Guid.NewGuid().ToString().Replace("{", "_").Replace("}", "_").Replace("-", "_"));
                     FileStream fileStream = File.Create(fileName);
-                    
-                    var streamWriter = new StreamWriter(fileStream);
-                    streamWriter.Write("test");
-                    streamWriter.Close();
+                    try
+                    {
+                        var streamWriter = new StreamWriter(fileStream);
+                        streamWriter.Write("test");
+                        streamWriter.Close();
 
-                    string streamContents = File.ReadAllText(fileName);
-                    
-                    File.Delete(fileName);
+                        string streamContents = File.ReadAllText(fileName);
+                    }
+                    finally
+                    {
+                        // The test file is closed and deleted even when the write or read fails.
+                        fileStream.Dispose();
+                        File.Delete(fileName);
+                    }
 
                     return AccessRights.PathExistsAndIsAccessible;
                 }

@@ -441,7 +441,8 @@ namespace Sage.ApplicationServices.UI
             }
 
             // The list holds PotentialFullFolderPath objects, so a match is tried both against the
-            // object and against its path string. A folder deleted from the list box may be added again.
+            // object and against its path string. A folder deleted from the list box may be added
+            // again.
             if ((m_DataFolderList.IndexOf(path) >= 0 || m_DataFolderList.IndexOf(path.FullPath) >= 0) && !m_PathsToDelete.Contains(path))
             {
                 errorText = "Folder is already in the list.";

@@ -792,9 +792,9 @@ namespace Sage.ApplicationServices.UI
         private bool AskCreateDirectory(ref string path)
         {
             // this directory does not currently contain any data - do you want to create it?
-            string rndString = "This directory does not currently contain any data.\nDo you want to create it?";
+            string question = "This directory does not currently contain any data.\nDo you want to create it?";
             // Answering No, or cancelling the creation dialog, rejects the path.
-            DialogResult dr = MessageBox.Show(this, rndString,
+            DialogResult dr = MessageBox.Show(this, question,
                 DIALOG_TITLE, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
             if (dr == DialogResult.Yes)
             {
@@ -820,9 +820,9 @@ namespace Sage.ApplicationServices.UI
         private static bool IsExistingDataDirectory(string dir_path)
         {
             // check for ts.ctl
-            string onetoone = dir_path + @"\ts.ctl";
+            string controlFile = dir_path + @"\ts.ctl";
             // A folder counts as data only when it contains ts.ctl.
-            if (File.Exists(onetoone))
+            if (File.Exists(controlFile))
             {
                 return true;
             }

@@ -41,26 +41,26 @@ namespace Sage.ApplicationServices.UI
 		public int ShowDialog(IntPtr parentHandle)
 		{
 			DialogResult dialogResult = DialogResult.None;
-			CreateNewDataFolderWinForm me = new CreateNewDataFolderWinForm();
+			CreateNewDataFolderWinForm form = new CreateNewDataFolderWinForm();
 
-			me.Text = Text;
+			form.Text = Text;
 
 			// An empty Path or CompanyName is not pushed to the form, leaving the form's own
 			// defaults in place.
 			if (Path.Length > 0)
 			{
-				me.Path = Path;
+				form.Path = Path;
 			}
 			if (CompanyName.Length > 0)
 			{
-				me.FolderCompanyName = CompanyName;
+				form.FolderCompanyName = CompanyName;
 			}
 			
 			// Call to native Windows API DialogBox() caused what appeared to be some major memory leaks
 			// since switching to this managed code call (TFS 54540).
 			if (parentHandle == IntPtr.Zero)
 			{
-				dialogResult = me.ShowDialog();			
+				dialogResult = form.ShowDialog();			
 			}
 			else
 			{
@@ -68,7 +68,7 @@ namespace Sage.ApplicationServices.UI
 				// control in this process, so a native COM caller's window is not used as owner
 				// and the dialog then shows unparented.
 				Control control = Control.FromHandle(parentHandle);
-				dialogResult = me.ShowDialog(control);
+				dialogResult = form.ShowDialog(control);
 			}
 
 			int retVal = 0;
@@ -76,12 +76,12 @@ namespace Sage.ApplicationServices.UI
 			// earlier values and 0 is returned.
 			if (dialogResult == DialogResult.OK)
 			{
-				CompanyName = me.FolderCompanyName;
-				_dataFolderDescription = me.DataFolderDescription;
-				Path = me.Path;
-				Type = me.Type;
+				CompanyName = form.FolderCompanyName;
+				_dataFolderDescription = form.DataFolderDescription;
+				Path = form.Path;
+				Type = form.Type;
 								
-				if (me.UseSetupWizard)
+				if (form.UseSetupWizard)
 				{
 					// Shown only after OK and after the outputs are copied, so the caller's values
 					// are set even while this message is open.
@@ -92,7 +92,7 @@ namespace Sage.ApplicationServices.UI
 			}
 
 			// Dispose managed and then collect garbage
-			me.Dispose();
+			form.Dispose();
 			// Forces a collection straight after disposing the form, in line with the memory
 			// concern noted above.
 			GC.Collect();

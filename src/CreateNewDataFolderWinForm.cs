@@ -640,7 +640,7 @@ namespace Sage.ApplicationServices.UI
 				{
 					// A null help file makes the control use the form's help file.
 					_helper.SetHelpFile(childControl, null); //use prevailing
-					_helper.SetHelpPage(childControl, string.Format("{0}#9000_{1}", _helper.FormHelpTopicPage, (string)childControl.Tag));
+					_helper.SetHelpPage(childControl, string.Format("{0}#9000_{1}", _helper.FormHelpTopicPage, childControl.Tag));
 				}
 
 			}

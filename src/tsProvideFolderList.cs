@@ -739,7 +739,7 @@ namespace Sage.ApplicationServices.UI
                 {
                     m_Helper.SetHelpFile(controlChild, null);
                     m_Helper.SetHelpPage(controlChild,
-                        string.Format("{0}#9095_{1}", m_Helper.FormHelpTopicPage, (string)controlChild.Tag));
+                        string.Format("{0}#9095_{1}", m_Helper.FormHelpTopicPage, controlChild.Tag));
                 }
             }
         }

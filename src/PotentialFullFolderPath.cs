@@ -87,7 +87,7 @@ namespace Sage.ApplicationServices.UI
                         streamWriter.Write("test");
                         streamWriter.Close();
 
-                        string streamContents = File.ReadAllText(fileName);
+                        File.ReadAllText(fileName);
                     }
                     finally
                     {
